@@ -43,7 +43,7 @@ namespace O2O.Publish
 			// Clears old entries so the manifest lists only the current folder contents.
 			root.RemoveAll();
 			webPath = doc.SelectSingleNode("update").Attributes["webpath"].Value.ToString();
-			absPath = Application.StartupPath + "\\o2ofilelist\\";
+			absPath = Path.Combine(Application.StartupPath, "o2ofilelist") + Path.DirectorySeparatorChar;
 			getFile(absPath, root, doc);
 			// The "count", "webpath" and "version" attributes must already exist on the update
 			// element, since they are read or assigned, not created.
@@ -65,8 +65,8 @@ namespace O2O.Publish
 				System.Xml.XmlElement xe=xd.CreateElement("file");
 				xe.SetAttribute("name",finfo.Name);
 				// Relative path relies on the scanned path starting with absPath; the trailing
-				// backslash in absPath makes entries come out like "sub\a.dll" with no leading
-				// separator.
+				// platform separator in absPath makes entries come out like "sub\a.dll" with no
+				// leading separator.
 				xe.SetAttribute("virname", finfo.FullName.Replace(absPath,""));
 				xe.SetAttribute("size",finfo.Length.ToString());
 				xe.SetAttribute("lastwritedate",finfo.LastWriteTime.ToString());
