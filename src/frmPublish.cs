@@ -42,7 +42,7 @@ namespace O2O.Publish
 			XmlNode root=doc.SelectSingleNode("/update/fileList");
 			// Clears old entries so the manifest lists only the current folder contents.
 			root.RemoveAll();
-			webPath = doc.SelectSingleNode("update").Attributes["webpath"].Value.ToString();
+			webPath = doc.SelectSingleNode("update").Attributes["webpath"].Value;
 			absPath = Path.Combine(Application.StartupPath, "o2ofilelist") + Path.DirectorySeparatorChar;
 			getFile(absPath, root, doc);
 			// The "count", "webpath" and "version" attributes must already exist on the update
